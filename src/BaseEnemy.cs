@@ -236,7 +236,7 @@ public class BaseEnemy : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The vertical probes still use raycastWidth as their length, not raycastHeigh.
+	/// The side probes are vertical lines raycastHeigh long.
 	/// </summary>
 	protected bool CollideFromRight(Collider2D col){
 		Vector2 mPos = this.myTransform.position;
@@ -244,7 +244,7 @@ public class BaseEnemy : MonoBehaviour {
 		mPos.x += this.width * 0.5f + rayCastMargin;
 		mPos.y -= this.heigh * 0.5f - (heigh - raycastHeigh) * 0.5f;
 		
-		if(Physics2D.Linecast(mPos, mPos + Vector2.up * raycastWidth).collider == col){
+		if(Physics2D.Linecast(mPos, mPos + Vector2.up * raycastHeigh).collider == col){
 			return true;
 		}
 		else {
@@ -258,7 +258,7 @@ public class BaseEnemy : MonoBehaviour {
 		mPos.y -= this.heigh * 0.5f - (heigh - raycastHeigh) * 0.5f;
 		mPos.x -= this.width * 0.5f + rayCastMargin;
 		
-		if(Physics2D.Linecast(mPos, mPos + Vector2.up * raycastWidth).collider == col){
+		if(Physics2D.Linecast(mPos, mPos + Vector2.up * raycastHeigh).collider == col){
 			return true;
 		}
 		else {

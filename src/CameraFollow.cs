@@ -42,14 +42,14 @@ public class CameraFollow : MonoBehaviour {
         targetX = camTransform.position.x;
         targetY = camTransform.position.y;
         distance = camTransform.position.x - playerTransform.position.x;
-        if (distance > 0 ? distance > xMargin : distance < xMargin) {
+        if (CheckXMargin()) {
             // Each frame covers xSmooth * deltaTime of the gap. Example: 8 * 0.016 = 0.128 of the
             // gap at 60 fps.
             targetX = Mathf.Lerp(camTransform.position.x, playerTransform.position.x, xSmooth * Time.deltaTime);
         }
 
         distance = camTransform.position.y - playerTransform.position.y;
-        if (distance > 0 ? distance > yMargin : distance < yMargin) {
+        if (CheckYMargin()) {
             targetY = Mathf.Lerp(camTransform.position.y, playerTransform.position.y, ySmooth * Time.deltaTime);
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BPUtils;
 
 /// <summary>
 /// Holds global config and runs a package and signing check on Awake.

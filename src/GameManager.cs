@@ -53,6 +53,10 @@ public class GameManager : MonoBehaviour {
         cameraTransform = FindObjectOfType<tk2dCamera>().transform;
         // The number of coins in the level is taken from the scene; it sets the rank thresholds.
         maxMissionCoin = FindObjectsOfType<CoinSwing>().Length;
+        if (!PrefManager.MissionShowed()) {
+            BPUtils.FindOrLoadResource<MissionManager>("MissionManager").ShowMission(maxMissionCoin);
+            PrefManager.MissionShowed(true);
+        }
 
         AdMobManager.Instance.RequestInterstitial();
 
@@ -147,6 +151,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void GameOver() {
+        isGameOver = true;
         GoogleAnalyticManager.Instance.ReportEvent("Level" + PrefManager.GetCurrentLevel(), "GameOver");
         Utils.ShowSaveme(delegate (ButtonName button) {
             if (button == ButtonName.Yes) {
@@ -156,6 +161,7 @@ public class GameManager : MonoBehaviour {
                         Utils.ShowGameOver();
                     });
                 } else {
+                    RememberBeforDieState();
                     ProccessInviteFacebook();
                     GoogleAnalyticManager.Instance.ReportEvent(EventCategory.Facebook, "InviteClickAtLevel: " + PrefManager.GetCurrentLevel());
                 }
@@ -183,7 +189,6 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void ProccessInviteFacebook() {
         LoadingSystem.Instance.ShowLoading();
-        RememberBeforDieState();
         BPFacebook.Instance.InviteFriend(delegate (FacebookAction action, TaskState state, string message) {
             if (state == TaskState.Cancel) {
                 Utils.ShowGameOver();
@@ -200,7 +205,7 @@ public class GameManager : MonoBehaviour {
                     Utils.ReloadCurrentScence();
                     GoogleAnalyticManager.Instance.ReportEvent(EventCategory.Facebook, "InviteSuccessLevel: " + PrefManager.GetCurrentLevel());
                 } else if (state == TaskState.Error) {
-                    // Asks to retry on error; Yes runs the whole flow again, including the reset.
+                    // Asks to retry on error; Yes runs the invite again, keeping the saved level.
                     Utils.ShowPopup("Error. Do you want to try again", delegate (ButtonName button) {
                         if (button == ButtonName.Yes) {
                             ProccessInviteFacebook();

@@ -151,11 +151,11 @@ public class HomeManager : BaseUIManager
     }
 
     /// <summary>
-    /// No lower bound: repeated taps can take the shown level to zero or below.
+    /// The shown level stops at 1.
     /// </summary>
     public void OnSub()
     {
-        levelToPlay--;
+        if (levelToPlay > 1) levelToPlay--;
         UpdateLevel();
     }
 }

@@ -39,10 +39,10 @@ public class LippingPlatform : ObjectBase {
     }
 
     void OnTriggerExit2D(Collider2D col){
-        // Every exit, by any collider, restores the gravity that vertical platforms may have
-        // raised to -100 while descending.
-        player.gravity = -40f;
         if(col.CompareTag("Player")){
+            // The hero leaving restores the gravity that vertical platforms may have raised to
+            // -100 while descending.
+            player.gravity = -40f;
             if(isHoritiontal){
                 playerStandOn = false;
                 GameManager.Instance.Player.ReleaseMoving();

@@ -41,9 +41,10 @@ public class Movement : MonoBehaviour
     /// </summary>
     public void StartMovingByPath()
     {
-        // Duration is straight-line distance from first to last point over speed, not the path
-        // length, so curved paths run faster than speed.
-        float duration = Vector3.Distance(movePath.Points[0], movePath.Points[movePath.Points.Length - 1]) / speed;
+        // Duration is the path length, the sum of its segment lengths, over speed.
+        float duration = 0f;
+        for (int i = 1; i < movePath.Points.Length; i++)
+            duration += Vector3.Distance(movePath.Points[i - 1], movePath.Points[i]) / speed;
         // Loops of -1 repeats forever, yoyoing back and forth along the path.
         tweener = HOTween.To(myTransfrom, duration, new TweenParms().Prop("position", movePath.MakePlugVector3Path().Is2D(false)).Ease(EaseType.Linear).
                                                             Loops(-1, Holoville.HOTween.LoopType.Yoyo));

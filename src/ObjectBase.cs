@@ -40,9 +40,7 @@ public class ObjectBase : MonoBehaviour {
 				x = 0.485f;
 			}
 			
-			// Absolute positions are compared, so the test matches only when both sit on the same
-			// side of x = 0.
-			float deltal = Mathf.Abs(Mathf.Abs(playerTrans.position.x) - Mathf.Abs(myTransform.position.x));
+			float deltal = Mathf.Abs(playerTrans.position.x - myTransform.position.x);
 			if(deltal <= x){
 				return true;
 			}

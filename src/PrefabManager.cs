@@ -15,7 +15,7 @@ public class PrefabManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Static, so entries survive scene loads; names must stay unique or Add throws.
+    /// Static, so entries survive scene loads; a prefab under a name already held is skipped.
     /// </summary>
     public static Dictionary<string, Transform> Prefabs = new Dictionary<string, Transform>();
     public Transform[] prefabReferences;
@@ -24,8 +24,7 @@ public class PrefabManager : MonoBehaviour
     {
         foreach (Transform item in prefabReferences)
         {
-            // Checks values, not names, so a different prefab with an existing name still throws.
-            if (!Prefabs.ContainsValue(item))
+            if (!Prefabs.ContainsKey(item.name))
             {
                 Prefabs.Add(item.name, item);
             }

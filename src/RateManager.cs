@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils;
 using System;
 
 /// <summary>
@@ -32,10 +31,8 @@ public class RateManager : BaseUIManager{
 				rateContent.text = content;
 			}
 			
-			// The cast applies before the multiply, so fractional days drop; e.g. 2.7 becomes 2
-			// days.
-			minDayToPrompInMilisecond = (long)minDayToPrompRate * DateUtils.DayInMiliSeconds;
-			minDayUntilNextPrompInMilisecond = (long)minDayUntilNextPromp * DateUtils.DayInMiliSeconds;
+			minDayToPrompInMilisecond = (long)(minDayToPrompRate * DateUtils.DayInMiliSeconds);
+			minDayUntilNextPrompInMilisecond = (long)(minDayUntilNextPromp * DateUtils.DayInMiliSeconds);
 		}
 		
 		return this;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Spins the object about z by speed degrees every frame, so the spin rate depends on frame rate.
+/// Spins the object about z by speed degrees a second.
 /// </summary>
 public class RotatingItem : MonoBehaviour {
     public float speed;
@@ -16,7 +16,7 @@ public class RotatingItem : MonoBehaviour {
     }
 
     void Update(){
-        rotation.z -= speed;
+        rotation.z -= speed * Time.deltaTime;
         quaternion.eulerAngles = rotation;
         myTransform.localRotation = quaternion;
     }

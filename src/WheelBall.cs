@@ -16,8 +16,9 @@ public class WheelBall : ObjectBase {
             GameManager.Instance.Player.OnDangerousCollide();
         } else if (col.CompareTag(Const.BACKGROUND_TAG)) {
             if (!forceAdded) {
-                // The ball is knocked back up and to the left on touching the background.
+                // The ball is knocked back up and to the left on its first touch of the background.
                 GetComponent<Rigidbody2D>().velocity = new Vector2(-4, 3);
+                forceAdded = true;
             }
         } else if (col.CompareTag(Const.BOUNDARY_TAG)) {
             Destroy(gameObject);

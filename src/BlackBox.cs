@@ -1,0 +1,5 @@
+/// <summary>
+/// A pooled BlackBox; spawned and despawned through PoolUtil.
+/// </summary>
+public class BlackBox : PoolObject {
+}

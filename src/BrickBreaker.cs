@@ -1,0 +1,5 @@
+/// <summary>
+/// A pooled BrickBreaker; spawned and despawned through PoolUtil.
+/// </summary>
+public class BrickBreaker : PoolObject {
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The button a popup reports once its hide finishes.
+/// </summary>
+public enum ButtonName {
+    Yes,
+    No,
+    RateNow,
+    RateLater
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// A pooled KoopaRoot enemy; BaseEnemy's behaviour as it is.
+/// </summary>
+public class KoopaRoot : BaseEnemy {
+}

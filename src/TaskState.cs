@@ -1,0 +1,8 @@
+/// <summary>
+/// How a Facebook request ended.
+/// </summary>
+public enum TaskState {
+    Success,
+    Error,
+    Cancel
+}
