@@ -154,7 +154,7 @@ public abstract class BaseUIManager : MonoBehaviour {
 	private void DisableTk2dTouchEvent(){
 		tk2dUICamera mCamera =  FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
 		if(mCamera != null){
-			mCamera.AssignRaycastLayerMask(LayerMask.NameToLayer("NGUI"));
+			mCamera.AssignRaycastLayerMask(1 << LayerMask.NameToLayer("NGUI"));
 		}
 	}
 	

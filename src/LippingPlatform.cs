@@ -26,14 +26,12 @@ public class LippingPlatform : ObjectBase {
 
     void OnTriggerEnter2D(Collider2D col){
         if(col.CompareTag("Player")){
-            if(isHoritiontal){
-                // A touch from below is ignored so hitting the underside does not make the hero
-                // ride the platform.
-                if(!CollideFromBelow()){
-                    playerStandOn = true;
-                    ForcePlayerMoving();
-                    return;
-                }
+            // A touch from below is ignored so hitting the underside does not make the hero
+            // ride the platform.
+            if(!CollideFromBelow()){
+                playerStandOn = true;
+                ForcePlayerMoving();
+                return;
             }
         }
     }
@@ -43,11 +41,9 @@ public class LippingPlatform : ObjectBase {
             // The hero leaving restores the gravity that vertical platforms may have raised to
             // -100 while descending.
             player.gravity = -40f;
-            if(isHoritiontal){
-                playerStandOn = false;
-                GameManager.Instance.Player.ReleaseMoving();
-                return;
-            }
+            playerStandOn = false;
+            GameManager.Instance.Player.ReleaseMoving();
+            return;
         }
     }
 
