@@ -19,7 +19,6 @@ public class CameraFollow : MonoBehaviour {
     Transform camTransform;
     float targetX;
     float targetY;
-    float distance;
 
     void Awake() {
         playerTransform = GameObject.FindGameObjectWithTag("Player").transform;
@@ -41,14 +40,12 @@ public class CameraFollow : MonoBehaviour {
     void Update() {
         targetX = camTransform.position.x;
         targetY = camTransform.position.y;
-        distance = camTransform.position.x - playerTransform.position.x;
         if (CheckXMargin()) {
             // Each frame covers xSmooth * deltaTime of the gap. Example: 8 * 0.016 = 0.128 of the
             // gap at 60 fps.
             targetX = Mathf.Lerp(camTransform.position.x, playerTransform.position.x, xSmooth * Time.deltaTime);
         }
 
-        distance = camTransform.position.y - playerTransform.position.y;
         if (CheckYMargin()) {
             targetY = Mathf.Lerp(camTransform.position.y, playerTransform.position.y, ySmooth * Time.deltaTime);
         }

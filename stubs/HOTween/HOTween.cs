@@ -143,16 +143,15 @@ namespace Holoville.HOTween.Path
     public class PlugVector3Path
     {
         internal readonly Vector3[] points;
-        internal bool is2D;
 
         internal PlugVector3Path(Vector3[] points)
         {
             this.points = points;
         }
 
+        /// <summary>The points are moved through as given, flat or not.</summary>
         public PlugVector3Path Is2D(bool value)
         {
-            is2D = value;
             return this;
         }
     }

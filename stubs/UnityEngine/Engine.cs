@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale = 1f;
     }
@@ -47,15 +46,11 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     public static class Resources
     {
-        public static Object Load(string path) { return Load<Object>(path); }
-
         /// <summary>What the host registered; a texture or clip nobody registered is a blank placeholder (missing art).</summary>
         public static T Load<T>(string path) where T : Object
         {

@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
         public static void Destroy(Object obj) { if (obj) World.destroyQueue.Add(obj); }
         public static void DontDestroyOnLoad(Object obj)
@@ -48,7 +47,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -108,12 +106,6 @@ namespace UnityEngine
         {
             return World.objects.FirstOrDefault(g => g.Live && g.tag == tag);
         }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var b in components.OfType<MonoBehaviour>().ToArray())
-                World.Send(b, methodName, value == null ? new object[0] : new[] { value });
-        }
     }
 
     public class Component : Object
@@ -129,7 +121,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
         public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -146,7 +137,6 @@ namespace UnityEngine
                 if (b != null && gameObject != null) World.EnableChanged(b);
             }
         }
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.Live; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -160,7 +150,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { World.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { World.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return World.invokes.Any(i => i.owner == this && i.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -169,8 +158,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public void StopAllCoroutines() { World.coroutines.RemoveAll(c => c.owner == this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class Transform : Component, IEnumerable
@@ -197,9 +184,6 @@ namespace UnityEngine
             if (!wasLive && gameObject.Live) World.Activate(gameObject);
         }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 lossyScale

@@ -49,7 +49,7 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Vector2 point, normal;
-        public float distance, fraction;
+        public float distance;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -57,7 +57,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        public static bool queriesStartInColliders = true;
         internal static readonly HashSet<Tuple<Collider2D, Collider2D>> contacts = new HashSet<Tuple<Collider2D, Collider2D>>();
 
         static IEnumerable<Collider2D> Colliders() { return World.Find(typeof(Collider2D)).Cast<Collider2D>().Where(c => c.isEnabled); }
@@ -82,12 +81,11 @@ namespace UnityEngine
                 Bounds b = c.bounds;
                 float enter = 0, exit = distance;
                 Vector2 normal = -d;
-                bool inside = true, miss = false;
+                bool miss = false;
                 for (int axis = 0; axis < 2 && !miss; axis++)
                 {
                     float o = axis == 0 ? origin.x : origin.y, v = axis == 0 ? d.x : d.y;
                     float lo = axis == 0 ? b.min.x : b.min.y, hi = axis == 0 ? b.max.x : b.max.y;
-                    if (o < lo || o > hi) inside = false;
                     if (Math.Abs(v) < 1e-9f) { if (o < lo || o > hi) miss = true; continue; }
                     float t1 = (lo - o) / v, t2 = (hi - o) / v;
                     if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
@@ -99,11 +97,10 @@ namespace UnityEngine
                     exit = Math.Min(exit, t2);
                     if (enter > exit) miss = true;
                 }
-                if (miss || (inside && !queriesStartInColliders)) continue;
+                if (miss) continue;
                 hits.Add(new RaycastHit2D
                 {
-                    collider = c, point = origin + d * enter, normal = normal, distance = enter,
-                    fraction = float.IsInfinity(distance) || distance == 0 ? 0 : enter / distance
+                    collider = c, point = origin + d * enter, normal = normal, distance = enter
                 });
             }
             return hits.OrderBy(h => h.distance).ToArray();

@@ -207,7 +207,6 @@ namespace UnityEngine
         {
             if (Application.quit) return;
             frame++;
-            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.down = Input.pendingDown;
