@@ -252,7 +252,7 @@ public static class Scenes
 
     // ---- scene parts ----
 
-    static GameObject Obj(string name, float x, float y, string tag = "Untagged")
+    public static GameObject Obj(string name, float x, float y, string tag = "Untagged")
     {
         GameObject go = new GameObject(name);
         go.tag = tag;
@@ -269,7 +269,7 @@ public static class Scenes
         return go;
     }
 
-    static BoxCollider2D Box(GameObject go, float width, float height, bool trigger)
+    public static BoxCollider2D Box(GameObject go, float width, float height, bool trigger)
     {
         BoxCollider2D box = go.AddComponent<BoxCollider2D>();
         box.size = new Vector2(width, height);

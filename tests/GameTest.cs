@@ -21,6 +21,19 @@ public abstract class GameTest
         for (float t = 0; t < seconds; t += frame) Host.Frame(frame);
     }
 
+    /// <summary>The popup of that type while it is shown, else null.</summary>
+    protected static T Shown<T>() where T : BaseUIManager
+    {
+        T popup = Scenes.Find<T>();
+        return popup != null && popup.IsShowed ? popup : null;
+    }
+
+    /// <summary>The sound manager's sources: 0 plays the music, 1 the effects.</summary>
+    protected static AudioSource Source(int i)
+    {
+        return SoundManager.Instance.GetComponents<AudioSource>()[i];
+    }
+
     /// <summary>A new game's progress at the given level, then that level loaded as the game loads it.</summary>
     protected static Player StartLevel(int level = 1)
     {

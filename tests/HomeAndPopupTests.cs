@@ -28,13 +28,8 @@ namespace HomeAndPopup
 
         static string Popup()
         {
-            PopupManager popup = Scenes.Find<PopupManager>();
-            return popup != null && popup.IsShowed ? popup.content.text : null;
-        }
-
-        static AudioSource Source(int i)
-        {
-            return SoundManager.Instance.GetComponents<AudioSource>()[i];
+            PopupManager popup = Shown<PopupManager>();
+            return popup == null ? null : popup.content.text;
         }
 
         [Fact]

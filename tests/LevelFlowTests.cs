@@ -8,13 +8,6 @@ namespace LevelFlow;
 /// <summary>Level scenes driven as the host would: keys, touch handlers, triggers, popup answers.</summary>
 public abstract class LevelTest : GameTest
 {
-    protected static T Shown<T>() where T : BaseUIManager
-    {
-        T popup = Scenes.Find<T>();
-        return popup != null && popup.IsShowed ? popup : null;
-    }
-
-    protected static AudioSource Music => SoundManager.Instance.GetComponents<AudioSource>()[0];
     protected static int[] Saved => new[] { PrefManager.GetCurrentLevel(), PrefManager.CurrentLife(), PrefManager.CurrentCoin(), PrefManager.CurrentScore() };
 
     protected static void Tap(KeyCode key)
@@ -58,8 +51,8 @@ public class LevelStartTests : LevelTest
         HudManager hud = Scenes.Hud;
         Assert.Equal(new[] { "4", "37", "Score 1200" }, new[] { hud.life.text, hud.coin.text, hud.score.text });
         Assert.NotNull(Scenes.Find<FadeEffect>());
-        Assert.Equal("music_main", Music.clip.name);
-        Assert.True(Music.isPlaying);
+        Assert.Equal("music_main", Source(0).clip.name);
+        Assert.True(Source(0).isPlaying);
         Run(0.6f);
         Assert.Equal("5", Shown<MissionManager>().coinReward.text);
         Assert.True(PrefManager.MissionShowed());
@@ -209,9 +202,9 @@ public class PowerUpTests : LevelTest
         Player hero = StartLevel();
         Run(0.1f);
         hero.OnGetStarBonus(3);
-        Assert.Equal("17_hurry_starman", Music.clip.name);
+        Assert.Equal("17_hurry_starman", Source(0).clip.name);
         Run(3.1f);
-        Assert.Equal("music_main", Music.clip.name);
+        Assert.Equal("music_main", Source(0).clip.name);
         Assert.True(hero.IsStarBonus);
         Run(2);
         Assert.False(hero.IsStarBonus);
@@ -219,7 +212,7 @@ public class PowerUpTests : LevelTest
         hero.OnGetStarBonus(3);
         hero.OnDangerousCollide();
         Assert.False(hero.IsStarBonus);
-        Assert.Equal("music_main", Music.clip.name);
+        Assert.Equal("music_main", Source(0).clip.name);
         Assert.Equal(6, PrefManager.CurrentLife());
     }
 }
@@ -361,7 +354,7 @@ public class WinTests : LevelTest
         Assert.Equal("25300 score : 2 lifes", complete.scoreLabel.text);
         Assert.Equal("Level 2", complete.level.text);
         Assert.Equal(new[] { 2, 10, 50, 5300 }, Saved);
-        Assert.Equal("music_level_complete", Music.clip.name);
+        Assert.Equal("music_level_complete", Source(0).clip.name);
     }
 
     [Theory]

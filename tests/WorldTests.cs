@@ -8,12 +8,8 @@ public abstract class WorldTest : GameTest
     /// <summary>An object tagged and named tag with a trigger box.</summary>
     protected static GameObject Box(string tag, float x, float y, float w = 1, float h = 1)
     {
-        var go = new GameObject(tag);
-        go.tag = tag;
-        go.transform.position = new Vector3(x, y, 0);
-        var box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(w, h);
-        box.isTrigger = true;
+        GameObject go = Scenes.Obj(tag, x, y, tag);
+        Scenes.Box(go, w, h, true);
         return go;
     }
 
