@@ -290,7 +290,7 @@ public class BaseEnemy : MonoBehaviour {
 		mPos.x -= this.width * 0.5f - (width - raycastWidth) * 0.5f;
 		mPos.y -= this.heigh * 0.5f + rayCastMargin;
 		
-		RaycastHit2D hit = Physics2D.Linecast(mPos, mPos + Vector2.right * raycastWidth);
+		RaycastHit2D hit = Physics2D.Linecast(mPos, mPos - Vector2.right * raycastWidth);
 		if(hit.collider == null){
 			return false;
 		}

@@ -1,5 +1,6 @@
 /// <summary>
-/// A pooled KoopaRoot enemy; BaseEnemy's behaviour as it is.
+/// A pooled KoopaRoot: KoopaNormal's walker in its own pool and tag, which kills the enemies it runs
+/// into.
 /// </summary>
-public class KoopaRoot : BaseEnemy {
+public class KoopaRoot : KoopaNormal {
 }

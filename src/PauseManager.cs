@@ -36,7 +36,7 @@ public class PauseManager : BaseUIManager {
 	
 	public void OnClickHome(){
 		
-		CancelInvoke("ReloadScene");
+		GameManager.Instance.CancelInvoke("ReloadScene");
 		
 		Time.timeScale = 1f;
 		Hide(() =>{

@@ -94,6 +94,7 @@ public class Scaler : MonoBehaviour {
     }
 
     public void GrowDown(bool isLeft, float duration) {
+        player.enabled = false;
         ResetScaleAndPosition(isLeft, 0.9f, false);
         DOTween.Sequence().AppendInterval(duration * 0.5f).AppendCallback(delegate() {
             ResetScaleAndPosition(isLeft, 0.8f, false);
@@ -101,6 +102,7 @@ public class Scaler : MonoBehaviour {
             ResetScaleAndPosition(isLeft, 0.7f, false);
         }).AppendCallback(delegate() {
             boxCollider2D.size = new Vector2(0.34f, 0.672f);
+            player.enabled = true;
             GetComponent<CharacterController2D>().skinWidth = 0.02f;
         });
     }

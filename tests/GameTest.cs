@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,12 +35,33 @@ public abstract class GameTest
         return SoundManager.Instance.GetComponents<AudioSource>()[i];
     }
 
-    /// <summary>A new game's progress at the given level, then that level loaded as the game loads it.</summary>
-    protected static Player StartLevel(int level = 1)
+    /// <summary>
+    /// A new game's progress at the given level with the coins and score carried from earlier
+    /// levels, then that level loaded as the game loads it.
+    /// </summary>
+    protected static Player StartLevel(int level = 1, int coins = 0, int score = 0)
     {
         HomeManager.ResetAllGame();
         PrefManager.SaveCurrentLevel(level);
+        PrefManager.SaveCurrentCoin(coins);
+        PrefManager.SaveCurrentScore(score);
         Scenes.Open(Const.SCENE_LEVEL + level);
         return Scenes.Player;
+    }
+
+    /// <summary>The hero put on each of the first n level coins in turn.</summary>
+    protected static void TouchCoins(int n)
+    {
+        foreach (CoinSwing coin in Scenes.All<CoinSwing>().Take(n)) {
+            Scenes.Player.transform.position = coin.transform.position;
+            Host.Frame();
+        }
+    }
+
+    /// <summary>A pooled power-up (a star of starTime) spawned on the hero, who takes it in a frame.</summary>
+    protected static void Take(string bonus, float starTime = 10)
+    {
+        PoolUtil.Spawn<Bonus>(bonus, Scenes.Player.transform.position).starTime = starTime;
+        Host.Frame();
     }
 }

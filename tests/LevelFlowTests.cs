@@ -28,11 +28,10 @@ public abstract class LevelTest : GameTest
     }
 
     /// <summary>The hero put on the win flag; the level-complete popup is up with its labels.</summary>
-    protected static LevelComplete WinAt(int level, int coins = 0, int score = 0)
+    protected static LevelComplete WinAt(int level, int coins = 0)
     {
         Player hero = StartLevel(level);
-        GameManager.Instance.AddCoin(coins);
-        GameManager.Instance.AddScore(score);
+        TouchCoins(coins);
         hero.transform.position = new Vector3(Scenes.FlagX, 0.34f, 0);
         Run(3);
         return Shown<LevelComplete>();
@@ -151,7 +150,7 @@ public class FireTests : LevelTest
         Tap(KeyCode.A);
         Assert.Empty(Scenes.All<FireBall>());
 
-        hero.OnGetFlowerBonus();
+        Take("FlowerBonus");
         Vector3 spawn = hero.fireBallPosRight.position;
         Tap(KeyCode.A);
         Transform ball = Assert.Single(Scenes.All<FireBall>()).transform;
@@ -174,7 +173,7 @@ public class PowerUpTests : LevelTest
     {
         Player hero = StartLevel();
         Run(0.1f);
-        hero.OnGetMushroomBonus();
+        Take("MushRoom");
         hero.OnDangerousCollide();
         Run(0.9f);
         Assert.Equal(BodyState.SMALL, hero.bodyState);
@@ -182,7 +181,8 @@ public class PowerUpTests : LevelTest
         Assert.Equal(BodyState.LARGE, hero.bodyState);
         Assert.Equal(new Vector2(0.48f, 0.96f), hero.GetComponent<BoxCollider2D>().size);
 
-        hero.OnGetFlowerBonus();
+        Take("FlowerBonus");
+        Assert.True(hero.IsFlowerBonus);
         hero.OnDangerousCollide();
         Assert.False(hero.IsFlowerBonus);
         Assert.Equal(BodyState.LARGE, hero.bodyState);
@@ -190,6 +190,7 @@ public class PowerUpTests : LevelTest
         hero.OnDangerousCollide();
         Run(1.1f);
         Assert.Equal(BodyState.SMALL, hero.bodyState);
+        Assert.Equal(0.34f, hero.transform.position.y, 2);
         Assert.Equal(new Vector2(0.34f, 0.672f), hero.GetComponent<BoxCollider2D>().size);
         Assert.Equal(6, PrefManager.CurrentLife());
         hero.OnDangerousCollide();
@@ -201,7 +202,7 @@ public class PowerUpTests : LevelTest
     {
         Player hero = StartLevel();
         Run(0.1f);
-        hero.OnGetStarBonus(3);
+        Take("StarBonus", 3);
         Assert.Equal("17_hurry_starman", Source(0).clip.name);
         Run(3.1f);
         Assert.Equal("music_main", Source(0).clip.name);
@@ -209,7 +210,7 @@ public class PowerUpTests : LevelTest
         Run(2);
         Assert.False(hero.IsStarBonus);
 
-        hero.OnGetStarBonus(3);
+        Take("StarBonus", 3);
         hero.OnDangerousCollide();
         Assert.False(hero.IsStarBonus);
         Assert.Equal("music_main", Source(0).clip.name);
@@ -258,7 +259,6 @@ public class GameOverTests : LevelTest
     public void NoOrYesOfflineResetsProgressAndShowsGameOver(bool yesOffline)
     {
         StartLevel(3);
-        GameManager.Instance.AddCoin(30);
         SaveManager saveMe = Die();
         if (yesOffline) {
             saveMe.OnYesClick();
@@ -279,9 +279,8 @@ public class GameOverTests : LevelTest
     public void InviteErrorRetriedThenSucceedsRestoresTheLevelDiedAt()
     {
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        StartLevel(4);
-        GameManager.Instance.AddCoin(30);
-        GameManager.Instance.AddScore(700);
+        StartLevel(4, 28, 700);
+        TouchCoins(2);
         Die().OnYesClick();
         Run(1);
         Assert.NotNull(Scenes.Find<LoadingSystem>());
@@ -339,9 +338,7 @@ public class WinTests : LevelTest
     [Fact]
     public void FlagWinsAfterHalfASecondAndTurnsCoinsAndScoreIntoLives()
     {
-        Player hero = StartLevel(2);
-        GameManager.Instance.AddCoin(250);
-        GameManager.Instance.AddScore(25300);
+        Player hero = StartLevel(2, 250, 25300);
         hero.transform.position = new Vector3(Scenes.FlagX, 0.34f, 0);
         Run(0.4f);
         Assert.False(GameManager.Instance.IsWin);
@@ -451,6 +448,9 @@ public class PauseTests : LevelTest
         Assert.True(hero == null);
         Assert.Equal("LevelNew2", Application.loadedLevelName);
 
+        // Home also while a death's reload is pending.
+        Scenes.Player.OnDangerousCollide();
+        Run(0.7f);
         Scenes.Hud.OnPauseClick();
         Run(1);
         Shown<PauseManager>().OnClickHome();
@@ -463,16 +463,15 @@ public class PauseTests : LevelTest
 public class HudTests : LevelTest
 {
     [Fact]
-    public void LabelsFollowPickupsAndTheFlowerBlinksTheHand()
+    public void TouchedCoinsCountAndTheFlowerBlinksTheHand()
     {
-        Player hero = StartLevel();
+        StartLevel();
         HudManager hud = Scenes.Hud;
-        GameManager.Instance.AddCoin(3);
-        GameManager.Instance.AddScore(150);
-        GameManager.Instance.AddScore(50);
-        Assert.Equal(new[] { "6", "3", "Score 200" }, new[] { hud.life.text, hud.coin.text, hud.score.text });
+        TouchCoins(2);
+        Assert.Equal(new[] { "6", "2", "Score 0" }, new[] { hud.life.text, hud.coin.text, hud.score.text });
+        Assert.Equal(3, Scenes.All<CoinSwing>().Length);
 
-        hero.OnGetFlowerBonus();
+        Take("FlowerBonus");
         Run(0.6f);
         Assert.True(hud.hand.activeSelf);
         Run(0.5f);

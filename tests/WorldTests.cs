@@ -30,108 +30,71 @@ public abstract class WorldTest : GameTest
 
 public class WorldEnemyTests : WorldTest
 {
-    /// <summary>Records the hooks BaseEnemy routes to.</summary>
-    public class Probe : BaseEnemy
+    /// <summary>A pooled enemy on the ground (its box reaching just into it).</summary>
+    static KoopaNormal Koopa(float x, float y = 0.24f)
     {
-        public string log = "";
-        void Log(string s) { log += s + " "; }
-        public override void DoActiveAction() { Log("awake"); }
-        public override void OnCollideWithStarPlayer(Collider2D c) { Log("star"); }
-        public override void OnAboveCollideWithPlayer(Collider2D c) { Log("above"); }
-        public override void OnBelowCollideWithPlayer(Collider2D c) { Log("below"); }
-        public override void OnCollideWithPlatform(Collider2D c) { Log(c.tag); }
-        public override void OnCollideWithFireball(Collider2D c) { Log("fire"); }
-        public override void OnCollideWithKoopaRoot(Collider2D c) { Log("shell"); }
-        public override void OnCollideWithBoundary(Collider2D c) { Log("bound"); }
-        protected override void DoTriggerExit(Collider2D c, bool left, bool right) { Log(left + "" + right); }
-
-        protected override void DoTriggerEnter(Collider2D c)
-        {
-            if (CollideFromRight(c)) Log("right");
-            if (CollideFromLeft(c)) Log("left");
-        }
-    }
-
-    static Probe Enemy(float x, float y, float h = 0.5f, float rw = 0.4f, float rh = 0.4f)
-    {
-        var go = Box(Const.ENEMY_TAG, x, y, 0.5f, h);
-        go.AddComponent<Rigidbody2D>().gravityScale = 0;
-        var enemy = go.AddComponent<Probe>();
-        enemy.width = 0.5f;
-        enemy.heigh = h;
-        enemy.raycastWidth = rw;
-        enemy.raycastHeigh = rh;
-        return enemy;
+        return PoolUtil.Spawn<KoopaNormal>("KoopaNormal", new Vector3(x, y, 0));
     }
 
     [Fact]
-    public void EnemyWakesInRangeAndAStompBouncesTheHero()
+    public void KoopaWalksLeftTurnsAtTheLedgeAndTheWallAndDiesOfAStomp()
     {
         Player hero = StartLevel();
-        Probe near = Enemy(2, 2), far = Enemy(20, 2);
+        // The ground ends at x -8, a short tile after it at -8.4; the pipe at x -4 is the wall.
+        Box(Const.BACKGROUND_TAG, -8.2f, -0.5f, 0.4f);
+        KoopaNormal koopa = Koopa(-5.5f);
+        Movement move = koopa.GetComponent<Movement>();
         Run(0.2f);
-        Assert.Equal("awake ", near.log);
-        Assert.Equal("", far.log);
+        Assert.Equal(MoveState.MOVING_LEFT, move.MoveState);
+        float min = 0, max = -10;
+        for (int i = 0; i < 300; i++) {
+            Host.Frame();
+            min = Mathf.Min(min, koopa.transform.position.x);
+            max = Mathf.Max(max, koopa.transform.position.x);
+        }
+        Assert.InRange(min, -8.4f, -8.1f);
+        Assert.InRange(max, -5f, -4.5f);
 
-        hero.transform.position = new Vector3(2, 2.5f, 0);
+        hero.transform.position = koopa.transform.position + new Vector3(0, 0.55f, 0);
         Host.Frame();
-        Assert.Equal("awake above ", near.log);
         Host.Frame();
         Assert.True(hero.Controller.velocity.y > 5);
+        Assert.False(koopa.collider2D.enabled);
+        Assert.Equal("Score 100", Scenes.Hud.score.text);
         Assert.Equal(6, PrefManager.CurrentLife());
     }
 
     [Fact]
-    public void StarAndBelowContactsGoToTheirHooksOtherContactHurts()
+    public void FireBallKoopaRootAndStarKillItBoundaryPoolsIt()
     {
         Player hero = StartLevel();
-        Probe first = Enemy(2, 0.25f), second = Enemy(4, 0.25f), high = Enemy(6, 3);
-        hero.OnGetStarBonus(0);
-        Run(0.2f);
-        hero.transform.position = new Vector3(2, 0.34f, 0);
+        KoopaNormal shot = Koopa(3), rammed = Koopa(5), starred = Koopa(-3), bounded = Koopa(-5);
+        Run(0.1f);
+        FireBall ball = PoolUtil.Spawn<FireBall>("FireBall", shot.transform.position);
+        PoolUtil.Spawn<KoopaRoot>("KoopaRoot", rammed.transform.position);
+        Box(Const.BOUNDARY_TAG, bounded.transform.position.x, 0);
+        Take("StarBonus");
+        hero.transform.position = starred.transform.position;
         Host.Frame();
-        Assert.Equal("awake star ", first.log);
+        Assert.False(ball.gameObject.activeSelf || bounded.gameObject.activeSelf);
+        Assert.Equal("Score 300", Scenes.Hud.score.text);
         Assert.Equal(6, PrefManager.CurrentLife());
+    }
 
-        Run(2.1f);
+    [Fact]
+    public void ContactFromBelowIsHarmlessOtherContactHurts()
+    {
+        Player hero = StartLevel();
+        KoopaNormal high = Koopa(2, 3), low = Koopa(4);
+        Run(0.1f);
         // Airborne, his head on the enemy's bottom probe.
-        hero.transform.position = new Vector3(6, 2.5f, 0);
+        hero.transform.position = high.transform.position - new Vector3(0, 0.5f, 0);
         Host.Frame();
-        Assert.Equal("awake below ", high.log);
         Assert.Equal(6, PrefManager.CurrentLife());
-        hero.transform.position = new Vector3(4, 0.34f, 0);
+        hero.transform.position = low.transform.position + new Vector3(0, 0.1f, 0);
         Host.Frame();
         Assert.Equal(5, PrefManager.CurrentLife());
-    }
-
-    [Fact]
-    public void HitsAreRoutedByTagAndExitsProbeTheLedge()
-    {
-        Player hero = StartLevel();
-        hero.transform.position = new Vector3(26, 0.34f, 0);
-        // Right of the enemy the ground ends (x 30).
-        Probe enemy = Enemy(29.9f, 0.26f);
-        Run(0.2f);
-        foreach (string tag in new[] { "Background", "FireBall", "KoopaRoot", "Boundary" }) {
-            GameObject.Destroy(Box(tag, 29.9f, 0.26f, 0.3f, 0.3f));
-            Host.Frame();
-            Host.Frame();
-        }
-        Assert.Equal("awake Background TrueFalse fire TrueFalse shell TrueFalse bound TrueFalse ", enemy.log);
-    }
-
-    [Fact]
-    public void SideProbesAreRaycastHeighLong()
-    {
-        StartLevel();
-        Probe enemy = Enemy(5, 3, 1, 0.1f, 0.9f);
-        Run(0.1f);
-        // Both boxes reach only the upper part of the sides.
-        Box("Untagged", 5.45f, 3.3f, 0.5f, 0.4f);
-        Box("Untagged", 4.55f, 3.3f, 0.5f, 0.4f);
-        Host.Frame();
-        Assert.Contains("right", enemy.log);
-        Assert.Contains("left", enemy.log);
+        Assert.True(low.collider2D.enabled);
     }
 }
 
@@ -383,6 +346,17 @@ public class WorldPlatformTests : WorldTest
         hero.transform.position = new Vector3(3, 0.34f, 0);
         Host.Frame();
         Assert.Equal(-40f, hero.gravity);
+    }
+    [Fact]
+    public void RisingPlatformKeepsItsRider()
+    {
+        Player hero = StartLevel();
+        LippingPlatform platform = Platform(false, 0, 3);
+        platform.speed = 1;
+        Scenes.Box(platform.gameObject, 3, 0.4f, false);
+        hero.transform.position = new Vector3(0, 0.74f, 0);
+        Run(2);
+        Assert.Equal(2.74f, hero.transform.position.y, 1);
     }
 }
 

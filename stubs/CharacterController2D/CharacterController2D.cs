@@ -69,7 +69,8 @@ public class CharacterController2D : MonoBehaviour
     /// <summary>
     /// Casts rays from a side of the box (at <paramref name="at"/>, skinWidth inside it, spread from
     /// <paramref name="from"/> to <paramref name="to"/> along the side) in direction
-    /// <paramref name="dir"/>; returns how far the box may go, at most <paramref name="distance"/>.
+    /// <paramref name="dir"/>; returns how far the box may go, at most <paramref name="distance"/>;
+    /// below 0 when a solid box came inside the skin, which puts the box back against it.
     /// </summary>
     float Cast(float at, float from, float to, bool horizontal, float dir, float distance, List<RaycastHit2D> hits)
     {
@@ -84,7 +85,7 @@ public class CharacterController2D : MonoBehaviour
                 var col = hit.collider;
                 if (col.isTrigger || col.gameObject == gameObject) continue;
                 if (Inside(col.bounds, origin)) continue; // already overlapping it: no sweep stop
-                allowed = Mathf.Min(allowed, Mathf.Max(0f, hit.distance - skinWidth));
+                allowed = Mathf.Min(allowed, hit.distance - skinWidth);
                 if (hits != null) hits.Add(hit);
                 break; // nearest solid on this ray
             }
