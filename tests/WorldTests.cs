@@ -42,7 +42,7 @@ public class WorldEnemyTests : WorldTest
         Player hero = StartLevel();
         // The ground ends at x -8, a short tile after it at -8.4; the pipe at x -4 is the wall.
         Box(Const.BACKGROUND_TAG, -8.2f, -0.5f, 0.4f);
-        KoopaNormal koopa = Koopa(-5.5f);
+        KoopaNormal koopa = Koopa(-5.5f), far = Koopa(20);
         Movement move = koopa.GetComponent<Movement>();
         Run(0.2f);
         Assert.Equal(MoveState.MOVING_LEFT, move.MoveState);
@@ -54,6 +54,7 @@ public class WorldEnemyTests : WorldTest
         }
         Assert.InRange(min, -8.4f, -8.1f);
         Assert.InRange(max, -5f, -4.5f);
+        Assert.Equal(20f, far.transform.position.x);
 
         hero.transform.position = koopa.transform.position + new Vector3(0, 0.55f, 0);
         Host.Frame();
@@ -347,6 +348,7 @@ public class WorldPlatformTests : WorldTest
         Host.Frame();
         Assert.Equal(-40f, hero.gravity);
     }
+
     [Fact]
     public void RisingPlatformKeepsItsRider()
     {
