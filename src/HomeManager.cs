@@ -51,7 +51,7 @@ public class HomeManager : BaseUIManager
     public void OnContinueClick()
     {
         Application.LoadLevel("LevelNew" + PrefManager.GetCurrentLevel());
-        GoogleAnalyticManager.Instance.ReportEvent("HomeRate", "RateHomeClick");
+        GoogleAnalyticManager.Instance.ReportEvent("HomeContinue", "ContinueHomeClick");
     }
 
     void LoadGameScence()
@@ -62,6 +62,7 @@ public class HomeManager : BaseUIManager
     public void OnRateClick()
     {
         Application.OpenURL("market://details?id=com.example.platformgame");
+        GoogleAnalyticManager.Instance.ReportEvent("HomeRate", "RateHomeClick");
     }
 
     public void OnShareClick()

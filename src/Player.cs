@@ -463,7 +463,9 @@ public class Player : MonoBehaviour {
         isStarBonus = true;
         scaler.Blink();
 
-        DOTween.Sequence().
+        // A new star restarts the timer: the earlier star's sequence must not end this one.
+        DOTween.Kill(this);
+        DOTween.Sequence().SetId(this).
             AppendInterval(starTime)
                 .AppendCallback(() =>{
                     SoundManager.Instance.playMusic("music_main", 1f);

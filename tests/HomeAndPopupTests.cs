@@ -81,7 +81,7 @@ namespace HomeAndPopup
             Home(false).OnContinueClick();
             Host.Frame();
             Assert.Equal("LevelNew3", Application.loadedLevelName);
-            Assert.Equal(new[] { "RateHomeClick" }, Events("HomeRate"));
+            Assert.Equal(new[] { "ContinueHomeClick" }, Events("HomeContinue"));
         }
 
         [Fact]
