@@ -88,7 +88,7 @@ public class BaseEnemy : MonoBehaviour {
 
 			switch(col.tag){
 			
-				case "Player" : 
+				case Const.PLAYER_TAG : 
 					// The flag blocks repeat handling while the player stays overlapped; it is
 					// cleared only in OnTriggerExit2D.
 					if(!isCollidingWithPlayer) {
@@ -121,35 +121,35 @@ public class BaseEnemy : MonoBehaviour {
 					
 					break;
 				
-				case "Background":
+				case Const.BACKGROUND_TAG:
 					OnCollideWithPlatform(col);
 					break;
 				
-				case "Brick":
+				case Const.BRICK_TAG:
 					OnCollideWithPlatform(col);
 					break;
 
-				case "BlackBox":
+				case Const.BLACKBOX_TAG:
 					OnCollideWithPlatform(col);
 					break;
 
-				case "Pipe":
+				case Const.PIPE_TAG:
 					OnCollideWithPlatform(col);
 					break;
 				
-				case "EntryPipe":
+				case Const.ENTRYPIPE_TAG:
 					OnCollideWithPlatform(col);
 					break;
 
-				case "FireBall":
+				case Const.FIREBALL_TAG:
 					OnCollideWithFireball(col);
 					break;
 
-				case "KoopaRoot":
+				case Const.KOOPA_ROOT_TAG:
 					OnCollideWithKoopaRoot(col);
 					break;
 				
-				case "Boundary":
+				case Const.BOUNDARY_TAG:
 					OnCollideWithBoundary(col);
 					break;
 					
@@ -208,7 +208,7 @@ public class BaseEnemy : MonoBehaviour {
 		DoTriggerExit(collider, HasLeftBackground(), HasRightBackground());
 
 		if(isActive) {
-			if(collider.CompareTag("Player")) {
+			if(collider.CompareTag(Const.PLAYER_TAG)) {
 			    isCollidingWithPlayer = false;
 			}
 		}
@@ -335,7 +335,7 @@ public class BaseEnemy : MonoBehaviour {
 	/// Must match the platform tags handled in the switch of OnTriggerEnter2D.
 	/// </summary>
 	protected bool IsCollidePlatform(Collider2D col){
-		if(col.CompareTag("Background") || col.CompareTag("Brick") || col.CompareTag("BlackBox") || col.CompareTag("Pipe") || col.CompareTag("EntryPipe")){
+		if(col.CompareTag(Const.BACKGROUND_TAG) || col.CompareTag(Const.BRICK_TAG) || col.CompareTag(Const.BLACKBOX_TAG) || col.CompareTag(Const.PIPE_TAG) || col.CompareTag(Const.ENTRYPIPE_TAG)){
 			return true;
 		}
 		else{

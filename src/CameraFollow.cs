@@ -21,7 +21,7 @@ public class CameraFollow : MonoBehaviour {
     float targetY;
 
     void Awake() {
-        playerTransform = GameObject.FindGameObjectWithTag("Player").transform;
+        playerTransform = GameObject.FindGameObjectWithTag(Const.PLAYER_TAG).transform;
         camTransform = transform;
         // The camera keeps its original z; only x and y follow the player.
         updatedPos.z = camTransform.position.z;

@@ -20,7 +20,7 @@ public class GameOver : BaseUIManager {
 	
 	public void OnHomeClick(){
 		Hide(() =>{
-			Application.LoadLevel("HomeScene");
+			Application.LoadLevel(Const.SCENE_HOME);
 		});
 	}
 }

@@ -21,7 +21,7 @@ public class HomeManager : BaseUIManager
         // Music starts only once the show transition finishes.
         Show(() =>
         {
-            SoundManager.Instance.playMusic("music_main");
+            SoundManager.Instance.playMusic(Const.MUSIC_MAIN);
         });
         
     }
@@ -32,7 +32,7 @@ public class HomeManager : BaseUIManager
         
         // Scene names are "LevelNew" plus the level number; ResetAllGame has just saved level 1,
         // so this loads "LevelNew1".
-        Application.LoadLevel("LevelNew" + PrefManager.GetCurrentLevel());
+        Application.LoadLevel(Const.SCENE_LEVEL + PrefManager.GetCurrentLevel());
     }
 
 
@@ -50,13 +50,13 @@ public class HomeManager : BaseUIManager
     }
     public void OnContinueClick()
     {
-        Application.LoadLevel("LevelNew" + PrefManager.GetCurrentLevel());
+        Application.LoadLevel(Const.SCENE_LEVEL + PrefManager.GetCurrentLevel());
         GoogleAnalyticManager.Instance.ReportEvent("HomeContinue", "ContinueHomeClick");
     }
 
     void LoadGameScence()
     {
-        Application.LoadLevel("LevelNew" + PrefManager.GetCurrentLevel());
+        Application.LoadLevel(Const.SCENE_LEVEL + PrefManager.GetCurrentLevel());
     }
 
     public void OnRateClick()

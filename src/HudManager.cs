@@ -70,11 +70,11 @@ public class HudManager : MonoBehaviour
             var level = PrefManager.GetCurrentLevel() + 1;
             PrefManager.SaveCurrentLevel(level);
             PrefManager.ResetLife();
-            Application.LoadLevel("LevelNew" + level);
+            Application.LoadLevel(Const.SCENE_LEVEL + level);
         }
         else
         {
-            Application.LoadLevel("LevelNew" + PrefManager.GetCurrentLevel());
+            Application.LoadLevel(Const.SCENE_LEVEL + PrefManager.GetCurrentLevel());
         }
     }
     public void OnLeftClick()

@@ -97,6 +97,6 @@ public class LevelComplete : BaseUIManager {
 		
 		PrefManager.SaveCurrentLevel(PrefManager.GetCurrentLevel() + 1);
 		
-		Application.LoadLevel("LevelNew" + PrefManager.GetCurrentLevel());
+		Application.LoadLevel(Const.SCENE_LEVEL + PrefManager.GetCurrentLevel());
 	}
 }

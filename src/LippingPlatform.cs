@@ -25,7 +25,7 @@ public class LippingPlatform : ObjectBase {
     }
 
     void OnTriggerEnter2D(Collider2D col){
-        if(col.CompareTag("Player")){
+        if(col.CompareTag(Const.PLAYER_TAG)){
             // A touch from below is ignored so hitting the underside does not make the hero
             // ride the platform.
             if(!CollideFromBelow()){
@@ -37,7 +37,7 @@ public class LippingPlatform : ObjectBase {
     }
 
     void OnTriggerExit2D(Collider2D col){
-        if(col.CompareTag("Player")){
+        if(col.CompareTag(Const.PLAYER_TAG)){
             // The hero leaving restores the gravity that vertical platforms may have raised to
             // -100 while descending.
             player.gravity = -40f;

@@ -30,7 +30,7 @@ public class PauseManager : BaseUIManager {
 	public void OnClickReplay(){
 		Time.timeScale = 1f;
 		Hide(() =>{
-			Application.LoadLevel("LevelNew" + PrefManager.GetCurrentLevel());
+			Application.LoadLevel(Const.SCENE_LEVEL + PrefManager.GetCurrentLevel());
 		});
 	}
 	
@@ -40,7 +40,7 @@ public class PauseManager : BaseUIManager {
 		
 		Time.timeScale = 1f;
 		Hide(() =>{
-			Application.LoadLevel("HomeScene");
+			Application.LoadLevel(Const.SCENE_HOME);
 		});
 	}
 }

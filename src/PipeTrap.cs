@@ -38,7 +38,7 @@ public class PipeTrap : ObjectBase {
     }
 
     void OnTriggerEnter2D(Collider2D col){
-        if(col.CompareTag("Player")){
+        if(col.CompareTag(Const.PLAYER_TAG)){
             GameManager.Instance.Player.OnDangerousCollide();
         }
     }

@@ -468,7 +468,7 @@ public class Player : MonoBehaviour {
         DOTween.Sequence().SetId(this).
             AppendInterval(starTime)
                 .AppendCallback(() =>{
-                    SoundManager.Instance.playMusic("music_main", 1f);
+                    SoundManager.Instance.playMusic(Const.MUSIC_MAIN, 1f);
                 }).AppendInterval(2).AppendCallback(() =>{
                     isStarBonus = false;
                     scaler.StopBlink();
@@ -606,7 +606,7 @@ public class Player : MonoBehaviour {
 
         if (isStarBonus) {
             isStarBonus = false;
-            SoundManager.Instance.playMusic("music_main");
+            SoundManager.Instance.playMusic(Const.MUSIC_MAIN);
             return;
         }
     }
