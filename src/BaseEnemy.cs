@@ -99,21 +99,21 @@ public class BaseEnemy : MonoBehaviour {
 						else{
 							// Any player contact counts as dangerous unless the player is airborne
 							// and hits exactly the top or bottom probe.
-							bool isFireBall = true;
+							bool isDangerous = true;
 							
 							if(!player.Controller.isGrounded){
 								if(CollideFromAbove(col)){
-									isFireBall = false;
+									isDangerous = false;
 									ForcePlayerJump();
 									OnAboveCollideWithPlayer(col);
 								}
 								else if(CollideFromBelow(col)){
-									isFireBall = false;
+									isDangerous = false;
 									OnBelowCollideWithPlayer(col);
 								}
 								
 							}
-							if(isFireBall) {
+							if(isDangerous) {
 								player.OnDangerousCollide();
 							}
 						}

@@ -73,8 +73,8 @@ public class GameManager : MonoBehaviour {
         var coinNumber = PoolUtil.Spawn<CoinNumber>("CoinNumber", position);
         coinNumber.SpinUp(0);
 
-        var MushRoom = PoolUtil.Spawn<Bonus>("MushRoom", position);
-        var CoinBox = PoolUtil.Spawn<BlackBox>("CoinBox", position);
+        var mushRoom = PoolUtil.Spawn<Bonus>("MushRoom", position);
+        var coinBox = PoolUtil.Spawn<BlackBox>("CoinBox", position);
         var fireBall = PoolUtil.Spawn<FireBall>("FireBall", position);
         var flowerBonus = PoolUtil.Spawn<Bonus>("FlowerBonus", position);
         var flowerBox = PoolUtil.Spawn<BlackBox>("FlowerBox", position);
@@ -83,14 +83,14 @@ public class GameManager : MonoBehaviour {
         var coin = PoolUtil.Spawn<Coin>("Coin", position);
         var bomb = PoolUtil.Spawn<Bomb>("Bomb", position);
         var normalKoopa = PoolUtil.Spawn<KoopaNormal>("KoopaNormal", position);
-        var normalBox = PoolUtil.Spawn<BlackBox>("MushRoomBox", position);
+        var mushRoomBox = PoolUtil.Spawn<BlackBox>("MushRoomBox", position);
         var shot = PoolUtil.Spawn<ShotItem>("ShotItem", position);
-        var startBonus = PoolUtil.Spawn<Bonus>("StarBonus", position);
+        var starBonus = PoolUtil.Spawn<Bonus>("StarBonus", position);
         var starBox = PoolUtil.Spawn<BlackBox>("StarBox", position);
 
         PoolUtil.Despawn(coinNumber.transform);
-        PoolUtil.Despawn(MushRoom.transform);
-        PoolUtil.Despawn(CoinBox.transform);
+        PoolUtil.Despawn(mushRoom.transform);
+        PoolUtil.Despawn(coinBox.transform);
         PoolUtil.Despawn(fireBall.transform);
         PoolUtil.Despawn(flowerBonus.transform);
         PoolUtil.Despawn(flowerBox.transform);
@@ -99,9 +99,9 @@ public class GameManager : MonoBehaviour {
         PoolUtil.Despawn(coin.transform);
         PoolUtil.Despawn(bomb.transform);
         PoolUtil.Despawn(normalKoopa.transform);
-        PoolUtil.Despawn(normalBox.transform);
+        PoolUtil.Despawn(mushRoomBox.transform);
         PoolUtil.Despawn(shot.transform);
-        PoolUtil.Despawn(startBonus.transform);
+        PoolUtil.Despawn(starBonus.transform);
         PoolUtil.Despawn(starBox.transform);
         SoundManager.Instance.playMusic(Const.MUSIC_MAIN);
     }
@@ -135,14 +135,14 @@ public class GameManager : MonoBehaviour {
             }
             // Each 100 coins becomes a life, and the remainder is saved. Example: 250 coins give 2
             // lives and keep 50.
-            int bonusLife = collectedCoin / 100;
-            PrefManager.SaveCurrentCoin(collectedCoin - (bonusLife * 100));
-            // Each 10000 score adds a life despite the name bonusCoin, and the remainder is saved.
+            int lifeByCoin = collectedCoin / 100;
+            PrefManager.SaveCurrentCoin(collectedCoin - (lifeByCoin * 100));
+            // Each 10000 score adds a life, and the remainder is saved.
             // Example: 25000 gives 2 lives and keeps 5000.
-            int bonusCoin = collectedScore / 10000;
-            PrefManager.SaveCurrentLife(PrefManager.CurrentLife() + bonusCoin + bonusLife);
-            PrefManager.SaveCurrentScore(collectedScore - (bonusCoin * 10000));
-            Utils.ShowLevelComplete(rank, collectedCoin, collectedScore, bonusLife, bonusCoin);
+            int lifeByScore = collectedScore / 10000;
+            PrefManager.SaveCurrentLife(PrefManager.CurrentLife() + lifeByScore + lifeByCoin);
+            PrefManager.SaveCurrentScore(collectedScore - (lifeByScore * 10000));
+            Utils.ShowLevelComplete(rank, collectedCoin, collectedScore, lifeByCoin, lifeByScore);
         }
         SoundManager.Instance.playMusic("music_level_complete");
     }
