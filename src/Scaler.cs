@@ -65,7 +65,7 @@ public class Scaler : MonoBehaviour {
     /// 0.96, and the hero moves up by 0.144.
     /// </summary>
     private void ResetScaleAndPosition(bool isLeft, float ratio, bool isGrowUp) {
-        var newHeigh = isGrowUp ? heigh * ratio / 0.7f : heigh * ratio / 0.7f;
+        var newHeigh = heigh * ratio / 0.7f;
         myTransfrom.position = new Vector3(myTransfrom.position.x, myTransfrom.position.y - currentHeigh * 0.5f + newHeigh * 0.5f);
         currentHeigh = newHeigh;
         // A negative x scale mirrors the sprite to face left.
@@ -85,8 +85,8 @@ public class Scaler : MonoBehaviour {
         }).AppendInterval(duration * 0.5f).AppendCallback(delegate() {
             ResetScaleAndPosition(isLeft, 1f, true);
         }).AppendCallback(delegate() {
-            // These collider numbers must match the full-size sprite; the sizes at line 82 are 0.7
-            // of them.
+            // These collider numbers must match the full-size sprite; the small sizes in GrowDown
+            // are 0.7 of them.
             boxCollider2D.size = new Vector2(0.48f, 0.96f);
             player.enabled = true;
             GetComponent<CharacterController2D>().skinWidth = 0.02f;

@@ -26,6 +26,5 @@ public class Spring : ObjectBase {
         if(frameNo == 3){
             OnSpringFinish();
         }
-        tk2dSpriteAnimationFrame frame = clip.GetFrame(frameNo);
     }
 }

@@ -9,19 +9,9 @@ public class tk2dSprite : MonoBehaviour
     public int SortingOrder;
 }
 
-public class tk2dSpriteAnimationFrame
-{
-}
-
 public class tk2dSpriteAnimationClip
 {
     public string name;
-    public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
-
-    public tk2dSpriteAnimationFrame GetFrame(int frame)
-    {
-        return frames[frame];
-    }
 }
 
 /// <summary>Keeps the clip last played and whether it is paused.</summary>
